@@ -17,7 +17,7 @@ namespace WindowsFileSearch.Core.SearchEngine
             // Space splits too, so "txt md" yields two entries; output is lower-case, deduplicated
             // and sorted, e.g. " TXT; .md, txt" gives ".md", ".txt".
             return text
-                .Split(new[] { ',', ';', '\r', '\n', '\t', ' ' }, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)
+                .Split(new[] { ',', ';', '\r', '\n', '\t', ' ' }, StringSplitOptions.RemoveEmptyEntries)
                 .Select(NormalizeExtension)
                 .Where(ext => ext.Length > 0)
                 .Distinct(StringComparer.OrdinalIgnoreCase)
@@ -33,7 +33,7 @@ namespace WindowsFileSearch.Core.SearchEngine
             }
 
             return text
-                .Split(new[] { ',', ';', '\r', '\n', '\t' }, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)
+                .Split(new[] { ',', ';', '\r', '\n', '\t' }, StringSplitOptions.RemoveEmptyEntries)
                 .Select(name => name.Trim().TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar))
                 .Where(name => name.Length > 0)
                 .Distinct(StringComparer.OrdinalIgnoreCase)

@@ -183,9 +183,10 @@ public sealed class FileSearchEngine
                     await channel.Writer.WriteAsync(entryPath, cancellationToken).ConfigureAwait(false);
                 }
             }
-            catch (OperationCanceledException)
+            catch (OperationCanceledException) when (options.SearchByContent)
             {
-                // Cancelled while enumerating.
+                // Cancelled while enumerating; the consumers report it. With no consumers it
+                // reaches the await below, so a name-only search ends cancelled too.
             }
             finally
             {
@@ -455,5 +456,17 @@ public sealed class FileSearchEngine
         return trimmed.Length > MaxPreviewLength
             ? trimmed[..MaxPreviewLength] + "…"
             : trimmed;
+    }
+}
+
+/// <summary>
+/// net48 has no Environment.TickCount64; this gives the same monotonic milliseconds from the
+/// high-resolution timer.
+/// </summary>
+internal static class EnvironmentExtensions
+{
+    extension(Environment)
+    {
+        public static long TickCount64 => System.Diagnostics.Stopwatch.GetTimestamp() * 1000 / System.Diagnostics.Stopwatch.Frequency;
     }
 }

@@ -12,8 +12,9 @@ public class HowItWorksForm : Form
     public HowItWorksForm()
     {
         InitializeComponent();
-        // Must follow InitializeComponent, which creates richTextHelp.
-        LoadHelpRtf();
+        // Must follow InitializeComponent, which creates richTextHelp. Loaded once the form has
+        // scaled its fonts, since a later font change drops the RTF formatting under Mono.
+        Load += (_, _) => LoadHelpRtf();
     }
 
     private void LoadHelpRtf()

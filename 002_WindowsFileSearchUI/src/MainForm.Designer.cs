@@ -379,7 +379,6 @@ namespace WindowsFileSearch.UI
             txtFolder.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
             txtFolder.Location = new Point(122, 22);
             txtFolder.Name = "txtFolder";
-            txtFolder.PlaceholderText = "C:\\path\\to\\folder";
             txtFolder.Size = new Size(977, 31);
             txtFolder.TabIndex = 0;
             //
@@ -399,7 +398,6 @@ namespace WindowsFileSearch.UI
             txtSearch.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
             txtSearch.Location = new Point(122, 74);
             txtSearch.Name = "txtSearch";
-            txtSearch.PlaceholderText = "Text to find (* and ? wildcards supported)";
             txtSearch.Size = new Size(881, 31);
             txtSearch.TabIndex = 2;
             //
@@ -536,7 +534,7 @@ namespace WindowsFileSearch.UI
             //
             // lblFolder
             //
-            lblFolder.Anchor = AnchorStyles.Left;
+            lblFolder.Anchor = AnchorStyles.Top | AnchorStyles.Left;
             lblFolder.AutoSize = true;
             lblFolder.Location = new Point(24, 28);
             lblFolder.Name = "lblFolder";
@@ -546,7 +544,7 @@ namespace WindowsFileSearch.UI
             //
             // lblSearch
             //
-            lblSearch.Anchor = AnchorStyles.Left;
+            lblSearch.Anchor = AnchorStyles.Top | AnchorStyles.Left;
             lblSearch.AutoSize = true;
             lblSearch.Location = new Point(24, 80);
             lblSearch.Name = "lblSearch";
@@ -556,7 +554,7 @@ namespace WindowsFileSearch.UI
             //
             // lblSearchBy
             //
-            lblSearchBy.Anchor = AnchorStyles.Left;
+            lblSearchBy.Anchor = AnchorStyles.Top | AnchorStyles.Left;
             lblSearchBy.AutoSize = true;
             lblSearchBy.Location = new Point(24, 132);
             lblSearchBy.Name = "lblSearchBy";

@@ -368,8 +368,7 @@ public partial class MainForm : Form
         using var dialog = new FolderBrowserDialog
         {
             Description = "Select folder to search",
-            UseDescriptionForTitle = true,
-            InitialDirectory = string.IsNullOrWhiteSpace(txtFolder.Text)
+            SelectedPath = string.IsNullOrWhiteSpace(txtFolder.Text)
                 ? Environment.GetFolderPath(Environment.SpecialFolder.UserProfile)
                 : txtFolder.Text,
         };
@@ -962,6 +961,12 @@ public partial class MainForm : Form
         var lineText = result.LineNumber > 0 ? result.LineNumber.ToString() : "";
         var index = dgvResults.Rows.Add(result.DisplayPath, lineText, result.LineText);
         dgvResults.Rows[index].Tag = result;
+        // The grid may select a new first row inside Rows.Add, before its Tag is set, so that
+        // selection loaded no preview.
+        if (dgvResults.Rows[index].Selected)
+        {
+            UpdatePreviewFromSelection();
+        }
     }
 
     /// <summary>

@@ -179,7 +179,8 @@ public static class RtfPreviewBuilder
         {
             box.ResetText();
 
-            using var boldFont = new Font(box.Font, FontStyle.Bold);
+            // Not disposed: the box keeps drawing its bold matches with this font.
+            var boldFont = new Font(box.Font, FontStyle.Bold);
 
             if (data.IsDirectory)
             {

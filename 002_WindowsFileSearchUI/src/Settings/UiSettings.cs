@@ -74,7 +74,7 @@ public static class UiSettingsStore
     /// Property names are camelCase, so renaming a property makes its stored value fall back to the
     /// default.
     /// </summary>
-    private static readonly System.Text.Json.JsonSerializerOptions JsonOptions = new()
+    internal static readonly System.Text.Json.JsonSerializerOptions JsonOptions = new()
     {
         WriteIndented = true,
         PropertyNamingPolicy = System.Text.Json.JsonNamingPolicy.CamelCase,
