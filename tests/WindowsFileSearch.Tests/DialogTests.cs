@@ -11,7 +11,6 @@ public class DialogTests
 {
     private static SettingsForm ShowOptions(AppSettings settings, string allowed, string excluded, string folders)
     {
-        UseWinFormsContext();
         var dialog = new SettingsForm(settings);
         dialog.Show();
         Find<TextBox>(dialog, "txtAllowed").Text = allowed;
@@ -25,17 +24,20 @@ public class DialogTests
     [Fact]
     public void Options_Ok_ReturnsACopyWithTheParsedLists()
     {
-        var settings = new AppSettings { LastFolder = "/kept", AllowedExtensions = new() { ".txt" } };
+        OnUiThread(() =>
+        {
+            var settings = new AppSettings { LastFolder = "/kept", AllowedExtensions = new() { ".txt" } };
 
-        using var dialog = ShowOptions(settings, "LOG\r\n.md", ".exe", "bin\r\nout/");
+            using var dialog = ShowOptions(settings, "LOG\r\n.md", ".exe", "bin\r\nout/");
 
-        Assert.True(dialog.Committed);
-        Assert.Equal(DialogResult.OK, dialog.DialogResult);
-        Assert.Equal(new[] { ".log", ".md" }, dialog.ResultSettings!.AllowedExtensions);
-        Assert.Equal(new[] { ".exe" }, dialog.ResultSettings.ExcludedExtensions);
-        Assert.Equal(new[] { "bin", "out" }, dialog.ResultSettings.ExcludedDirectoryNames);
-        Assert.Equal("/kept", dialog.ResultSettings.LastFolder);
-        Assert.Equal(new[] { ".txt" }, settings.AllowedExtensions);
+            Assert.True(dialog.Committed);
+            Assert.Equal(DialogResult.OK, dialog.DialogResult);
+            Assert.Equal(new[] { ".log", ".md" }, dialog.ResultSettings!.AllowedExtensions);
+            Assert.Equal(new[] { ".exe" }, dialog.ResultSettings.ExcludedExtensions);
+            Assert.Equal(new[] { "bin", "out" }, dialog.ResultSettings.ExcludedDirectoryNames);
+            Assert.Equal("/kept", dialog.ResultSettings.LastFolder);
+            Assert.Equal(new[] { ".txt" }, settings.AllowedExtensions);
+        });
     }
 
     [Theory]
@@ -43,29 +45,34 @@ public class DialogTests
     [InlineData("", ".exe")]
     public void Options_ClashOrEmptyAllowedList_IsRefusedWithAMessage(string allowed, string excluded)
     {
-        var messages = new StrongBox<int>();
-        using var closer = CloseMessageBoxes(messages);
+        OnUiThread(() =>
+        {
+            var messages = new StrongBox<int>();
+            using var closer = CloseMessageBoxes(messages);
 
-        using var dialog = ShowOptions(new AppSettings(), allowed, excluded, "");
-        PumpUntil(() => messages.Value > 0);
+            using var dialog = ShowOptions(new AppSettings(), allowed, excluded, "");
+            PumpUntil(() => messages.Value > 0);
 
-        Assert.False(dialog.Committed);
-        Assert.Null(dialog.ResultSettings);
-        Assert.False(dialog.IsDisposed);
+            Assert.False(dialog.Committed);
+            Assert.Null(dialog.ResultSettings);
+            Assert.False(dialog.IsDisposed);
+        });
     }
 
     [Fact]
     public void HowItWorks_ShowsTheHelpFile()
     {
-        UseWinFormsContext();
-        using var dialog = new HowItWorksForm();
-        dialog.Show();
-        Application.DoEvents();
+        OnUiThread(() =>
+        {
+                using var dialog = new HowItWorksForm();
+            dialog.Show();
+            Application.DoEvents();
 
-        var text = Find<RichTextBox>(dialog, "richTextHelp").Text;
-        Assert.Contains("How Windows File Search works", text);
-        Assert.DoesNotContain("Help file not found", text);
-        Assert.DoesNotContain("Could not load help", text);
+            var text = Find<RichTextBox>(dialog, "richTextHelp").Text;
+            Assert.Contains("How Windows File Search works", text);
+            Assert.DoesNotContain("Help file not found", text);
+            Assert.DoesNotContain("Could not load help", text);
+        });
     }
 
     [Fact]
@@ -81,8 +88,10 @@ public class DialogTests
         // Mono hands the quoted path to the stand-in as one argument, without its quotes.
         Assert.Equal("explorer.exe /select,/data/a file.txt", File.ReadAllText(log).Trim());
 
-        UseWinFormsContext();
-        ShellHelper.CopyToClipboard("/data/a file.txt");
-        Assert.Equal("/data/a file.txt", Clipboard.GetText());
+        OnUiThread(() =>
+        {
+            ShellHelper.CopyToClipboard("/data/a file.txt");
+            Assert.Equal("/data/a file.txt", Clipboard.GetText());
+        });
     }
 }

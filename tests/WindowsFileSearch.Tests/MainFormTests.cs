@@ -12,11 +12,10 @@ public class MainFormTests : IDisposable
     private MainForm? _form;
 
     /// <summary>Closed rather than only disposed, so no save timer outlives the test.</summary>
-    public void Dispose() => _form?.Close();
+    public void Dispose() => OnUiThread(() => _form?.Close());
 
     private MainForm Start()
     {
-        UseWinFormsContext();
         var form = _form = new MainForm();
         form.Show();
         Application.DoEvents();
@@ -42,31 +41,34 @@ public class MainFormTests : IDisposable
     [Fact]
     public void Start_RestoresSettingsAndWindow_AndRepairsOverlappingLists()
     {
-        UseTempSettings();
-        AppSettingsStore.Save(new AppSettings
+        OnUiThread(() =>
         {
-            LastFolder = "/some/folder",
-            LastSearchText = "needle",
-            CaseSensitive = true,
-            SearchByContent = false,
-            SearchByFileName = true,
-            AllowedExtensions = new() { ".txt", ".log" },
-            ExcludedExtensions = new() { ".log" },
+            UseTempSettings();
+            AppSettingsStore.Save(new AppSettings
+            {
+                LastFolder = "/some/folder",
+                LastSearchText = "needle",
+                CaseSensitive = true,
+                SearchByContent = false,
+                SearchByFileName = true,
+                AllowedExtensions = new() { ".txt", ".log" },
+                ExcludedExtensions = new() { ".log" },
+            });
+            UiSettingsStore.Save(new UiSettings { WindowWidth = 1000, WindowHeight = 700, WindowX = 40, WindowY = 30 });
+            var messages = new StrongBox<int>();
+            using var closer = CloseMessageBoxes(messages);
+
+            var form = Start();
+
+            Assert.Equal("/some/folder", Find<TextBox>(form, "txtFolder").Text);
+            Assert.Equal("needle", Find<TextBox>(form, "txtSearch").Text);
+            Assert.True(Find<CheckBox>(form, "chkCaseSensitive").Checked);
+            Assert.False(Find<CheckBox>(form, "chkSearchContent").Checked);
+            Assert.True(Find<CheckBox>(form, "chkSearchFileName").Checked);
+            Assert.Equal(new Size(1000, 700), form.ClientSize);
+            Assert.Equal(1, messages.Value);
+            Assert.Equal(new[] { ".txt" }, AppSettingsStore.Load().AllowedExtensions);
         });
-        UiSettingsStore.Save(new UiSettings { WindowWidth = 1000, WindowHeight = 700, WindowX = 40, WindowY = 30 });
-        var messages = new StrongBox<int>();
-        using var closer = CloseMessageBoxes(messages);
-
-        var form = Start();
-
-        Assert.Equal("/some/folder", Find<TextBox>(form, "txtFolder").Text);
-        Assert.Equal("needle", Find<TextBox>(form, "txtSearch").Text);
-        Assert.True(Find<CheckBox>(form, "chkCaseSensitive").Checked);
-        Assert.False(Find<CheckBox>(form, "chkSearchContent").Checked);
-        Assert.True(Find<CheckBox>(form, "chkSearchFileName").Checked);
-        Assert.Equal(new Size(1000, 700), form.ClientSize);
-        Assert.Equal(1, messages.Value);
-        Assert.Equal(new[] { ".txt" }, AppSettingsStore.Load().AllowedExtensions);
     }
 
     [Fact]
@@ -84,105 +86,123 @@ public class MainFormTests : IDisposable
     [Fact]
     public void Exit_WritesBothSettingsFiles()
     {
-        UseTempSettings();
-        var form = Start();
-        Find<TextBox>(form, "txtFolder").Text = "/typed/folder";
-        Find<TextBox>(form, "txtSearch").Text = "typed text";
-        Find<CheckBox>(form, "chkRegex").Checked = true;
+        OnUiThread(() =>
+        {
+            UseTempSettings();
+            var form = Start();
+            Find<TextBox>(form, "txtFolder").Text = "/typed/folder";
+            Find<TextBox>(form, "txtSearch").Text = "typed text";
+            Find<CheckBox>(form, "chkRegex").Checked = true;
 
-        ClickMenu(form, "menuFileExit");
-        Application.DoEvents();
+            ClickMenu(form, "menuFileExit");
+            Application.DoEvents();
 
-        Assert.True(form.IsDisposed);
-        var saved = AppSettingsStore.Load();
-        Assert.Equal(("/typed/folder", "typed text", true), (saved.LastFolder, saved.LastSearchText, saved.UseRegex));
-        Assert.True(File.Exists(UiSettingsStore.SettingsFilePath));
+            Assert.True(form.IsDisposed);
+            var saved = AppSettingsStore.Load();
+            Assert.Equal(("/typed/folder", "typed text", true), (saved.LastFolder, saved.LastSearchText, saved.UseRegex));
+            Assert.True(File.Exists(UiSettingsStore.SettingsFilePath));
+        });
     }
 
     [Fact]
     public void Search_FillsRowsSelectsTheFirstShowsDoneAndSavesSettings()
     {
-        UseTempSettings();
-        var root = CreateTree(("a.txt", "x\n  hello there \n"), ("sub/b.txt", "hello\n"));
-        var form = Start();
+        OnUiThread(() =>
+        {
+            UseTempSettings();
+            var root = CreateTree(("a.txt", "x\n  hello there \n"), ("sub/b.txt", "hello\n"));
+            var form = Start();
 
-        Search(form, root, "hello");
+            Search(form, root, "hello");
 
-        var grid = Grid(form);
-        Assert.True(grid.Rows.Count == 2, "DIAG " + Status(form) + " rows " + grid.Rows.Count + " thread " + Thread.CurrentThread.ManagedThreadId);
-        Assert.Equal(new object[] { "a.txt", "2", "hello there" }, grid.Rows.Cast<DataGridViewRow>()
-            .Single(r => (string)r.Cells[0].Value == "a.txt").Cells.Cast<DataGridViewCell>().Select(c => c.Value));
-        Assert.True(grid.Rows[0].Selected);
-        Assert.StartsWith("Done · 2 files · 2 matches · ", Status(form));
-        Assert.Equal("hello", AppSettingsStore.Load().LastSearchText);
-        PumpUntil(() => Find<RichTextBox>(form, "rtbPreview").Text.Contains("Line 1: "));
+            var grid = Grid(form);
+            Assert.Equal(2, grid.Rows.Count);
+            Assert.Equal(new object[] { "a.txt", "2", "hello there" }, grid.Rows.Cast<DataGridViewRow>()
+                .Single(r => (string)r.Cells[0].Value == "a.txt").Cells.Cast<DataGridViewCell>().Select(c => c.Value));
+            Assert.True(grid.Rows[0].Selected);
+            Assert.StartsWith("Done · 2 files · 2 matches · ", Status(form));
+            Assert.Equal("hello", AppSettingsStore.Load().LastSearchText);
+            PumpUntil(() => Find<RichTextBox>(form, "rtbPreview").Text.Contains("Line 1: "));
+        });
     }
 
     [Fact]
     public void InputChecks_WarnAndKeepTheOldRows()
     {
-        UseTempSettings();
-        var root = CreateTree(("a.txt", "hello"));
-        var form = Start();
-        Search(form, root, "hello");
-        var messages = new StrongBox<int>();
-        using var closer = CloseMessageBoxes(messages);
+        OnUiThread(() =>
+        {
+            UseTempSettings();
+            var root = CreateTree(("a.txt", "hello"));
+            var form = Start();
+            Search(form, root, "hello");
+            var messages = new StrongBox<int>();
+            using var closer = CloseMessageBoxes(messages);
 
-        Search(form, Path.Combine(root, "missing"), "hello");
-        Search(form, root, "   ");
-        Find<CheckBox>(form, "chkRegex").Checked = true;
-        Search(form, root, "(unclosed");
-        Find<CheckBox>(form, "chkSearchContent").Checked = false;
-        Search(form, root, "hello");
+            Search(form, Path.Combine(root, "missing"), "hello");
+            Search(form, root, "   ");
+            Find<CheckBox>(form, "chkRegex").Checked = true;
+            Search(form, root, "(unclosed");
+            Find<CheckBox>(form, "chkSearchContent").Checked = false;
+            Search(form, root, "hello");
 
-        Assert.Equal(4, messages.Value);
-        Assert.Equal(1, Grid(form).Rows.Count);
+            Assert.Equal(4, messages.Value);
+            Assert.Equal(1, Grid(form).Rows.Count);
+        });
     }
 
     [Fact]
     public void MatchLimitPrompt_AnsweredNo_StopsWithStoppedStatus()
     {
-        UseTempSettings();
-        var root = CreateTree(("many.txt", string.Concat(Enumerable.Repeat("hit\n", 150))));
-        var form = Start();
-        var messages = new StrongBox<int>();
-        using var closer = CloseMessageBoxes(messages);
+        OnUiThread(() =>
+        {
+            UseTempSettings();
+            var root = CreateTree(("many.txt", string.Concat(Enumerable.Repeat("hit\n", 150))));
+            var form = Start();
+            var messages = new StrongBox<int>();
+            using var closer = CloseMessageBoxes(messages);
 
-        Search(form, root, "hit");
+            Search(form, root, "hit");
 
-        Assert.Equal(1, messages.Value);
-        Assert.StartsWith("Stopped · ", Status(form));
-        Assert.InRange(Grid(form).Rows.Count, 99, 149);
+            Assert.Equal(1, messages.Value);
+            Assert.StartsWith("Stopped · ", Status(form));
+            Assert.InRange(Grid(form).Rows.Count, 99, 149);
+        });
     }
 
     [Fact]
     public void OpenSearchFolder_WithoutAFolder_ShowsAMessage()
     {
-        UseTempSettings();
-        var log = Path.Combine(CreateTree(), "stub.log");
-        Environment.SetEnvironmentVariable("STUB_LOG", log);
-        var form = Start();
-        var messages = new StrongBox<int>();
-        using var closer = CloseMessageBoxes(messages);
+        OnUiThread(() =>
+        {
+            UseTempSettings();
+            var log = Path.Combine(CreateTree(), "stub.log");
+            Environment.SetEnvironmentVariable("STUB_LOG", log);
+            var form = Start();
+            var messages = new StrongBox<int>();
+            using var closer = CloseMessageBoxes(messages);
 
-        ClickMenu(form, "menuFileOpenSearchFolder");
+            ClickMenu(form, "menuFileOpenSearchFolder");
 
-        Assert.Equal(1, messages.Value);
-        Assert.False(File.Exists(log));
+            Assert.Equal(1, messages.Value);
+            Assert.False(File.Exists(log));
+        });
     }
 
     [Fact]
     public void ClearResults_EmptiesRowsAndPreview()
     {
-        UseTempSettings();
-        var root = CreateTree(("a.txt", "hello"));
-        var form = Start();
-        Search(form, root, "hello");
+        OnUiThread(() =>
+        {
+            UseTempSettings();
+            var root = CreateTree(("a.txt", "hello"));
+            var form = Start();
+            Search(form, root, "hello");
 
-        ClickMenu(form, "menuSearchClear");
+            ClickMenu(form, "menuSearchClear");
 
-        Assert.Equal(0, Grid(form).Rows.Count);
-        Assert.Equal("Ready", Status(form));
-        Assert.StartsWith("Select a result row", Find<RichTextBox>(form, "rtbPreview").Text);
+            Assert.Equal(0, Grid(form).Rows.Count);
+            Assert.Equal("Ready", Status(form));
+            Assert.StartsWith("Select a result row", Find<RichTextBox>(form, "rtbPreview").Text);
+        });
     }
 }

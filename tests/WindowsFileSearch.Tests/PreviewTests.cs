@@ -1,6 +1,7 @@
 using WindowsFileSearch.Core.SearchEngine;
 using WindowsFileSearch.UI.Preview;
 using Xunit;
+using static WindowsFileSearch.Tests.TestSupport;
 
 namespace WindowsFileSearch.Tests;
 
@@ -14,21 +15,24 @@ public class PreviewTests
     [Fact]
     public void Render_ShowsHeaderContextWithLinePrefixes_AndBoldDarkRedMatches()
     {
-        var root = TestSupport.CreateTree(("a.txt", Numbered.Replace("text 6", "six hello")));
-        var options = TestSupport.Options(root, "hello");
-        using var box = new RichTextBox();
+        OnUiThread(() =>
+        {
+            var root = TestSupport.CreateTree(("a.txt", Numbered.Replace("text 6", "six hello")));
+            var options = TestSupport.Options(root, "hello");
+            using var box = new RichTextBox();
 
-        RtfPreviewBuilder.Render(box, LinePreviewLoader.Load(Result(Path.Combine(root, "a.txt"), 6, "six hello"))!, options);
+            RtfPreviewBuilder.Render(box, LinePreviewLoader.Load(Result(Path.Combine(root, "a.txt"), 6, "six hello"))!, options);
 
-        var lines = box.Text.Split('\n');
-        Assert.Equal("a.txt  (line 6)", lines[0]);
-        Assert.Equal("Line 2: text 2", lines[2]);
-        Assert.Equal("Line 6: six hello", lines[6]);
-        Assert.Equal("Line 10: text 10", lines[10]);
-        Assert.Equal(12, lines.Length);
-        box.Select(box.Text.IndexOf("hello", StringComparison.Ordinal), 5);
-        Assert.True(box.SelectionFont.Bold);
-        Assert.Equal(Color.FromArgb(139, 0, 0).ToArgb(), box.SelectionColor.ToArgb());
+            var lines = box.Text.Split('\n');
+            Assert.Equal("a.txt  (line 6)", lines[0]);
+            Assert.Equal("Line 2: text 2", lines[2]);
+            Assert.Equal("Line 6: six hello", lines[6]);
+            Assert.Equal("Line 10: text 10", lines[10]);
+            Assert.Equal(12, lines.Length);
+            box.Select(box.Text.IndexOf("hello", StringComparison.Ordinal), 5);
+            Assert.True(box.SelectionFont.Bold);
+            Assert.Equal(Color.FromArgb(139, 0, 0).ToArgb(), box.SelectionColor.ToArgb());
+        });
     }
 
     [Fact]

@@ -1,5 +1,7 @@
 using System.Runtime.CompilerServices;
+using System.Collections.Concurrent;
 using System.Diagnostics;
+using System.Runtime.ExceptionServices;
 using WindowsFileSearch.Core.SearchEngine;
 using WindowsFileSearch.UI.Settings;
 using Timer = System.Windows.Forms.Timer;
@@ -81,9 +83,50 @@ internal static class TestSupport
 
     public static T Find<T>(Control root, string name) where T : Control => (T)root.Controls.Find(name, true)[0];
 
-    /// <summary>Installs the WinForms context so awaits in the form return to this thread.</summary>
-    public static void UseWinFormsContext()
-        => SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+    private static readonly BlockingCollection<Action> UiQueue = StartUiThread();
+
+    /// <summary>
+    /// Runs the body on the one thread that owns every window of the tests, as the program has one
+    /// UI thread: Mono binds each window, and the WinForms context, to the thread that made it.
+    /// </summary>
+    public static void OnUiThread(Action body)
+    {
+        ExceptionDispatchInfo? error = null;
+        using var done = new ManualResetEventSlim();
+        UiQueue.Add(() =>
+        {
+            try
+            {
+                body();
+            }
+            catch (Exception ex)
+            {
+                error = ExceptionDispatchInfo.Capture(ex);
+            }
+            finally
+            {
+                done.Set();
+            }
+        });
+        done.Wait();
+        error?.Throw();
+    }
+
+    private static BlockingCollection<Action> StartUiThread()
+    {
+        var queue = new BlockingCollection<Action>();
+        var thread = new Thread(() =>
+        {
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            foreach (var action in queue.GetConsumingEnumerable())
+            {
+                action();
+            }
+        }) { IsBackground = true };
+        thread.SetApartmentState(ApartmentState.STA);
+        thread.Start();
+        return queue;
+    }
 
     public static void PumpUntil(Func<bool> done, int timeoutMs = 15000)
     {
