@@ -4,7 +4,7 @@ namespace WindowsFileSearch.UI;
 
 internal static class AppSupport
 {
-    public const string BuyMeACoffeeUrl = "https://coffee.example/sampledev";
+    private const string BuyMeACoffeeUrl = "https://coffee.example/sampledev";
 
     /// <summary>Opens the support page in the browser through Explorer.</summary>
     public static void OpenBuyMeACoffee(IWin32Window owner)
