@@ -64,7 +64,7 @@ public class DialogTests
     {
         OnUiThread(() =>
         {
-                using var dialog = new HowItWorksForm();
+            using var dialog = new HowItWorksForm();
             dialog.Show();
             Application.DoEvents();
 
