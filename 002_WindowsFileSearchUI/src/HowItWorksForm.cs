@@ -68,9 +68,9 @@ public class HowItWorksForm : Form
         // btnClose
         btnClose.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
         btnClose.DialogResult = DialogResult.OK;
-        btnClose.Location = new System.Drawing.Point(807, 593);
+        btnClose.Location = new System.Drawing.Point(798, 588);
         btnClose.Name = "btnClose";
-        btnClose.Size = new System.Drawing.Size(100, 36);
+        btnClose.Size = new System.Drawing.Size(109, 41);
         btnClose.TabIndex = 1;
         btnClose.Text = "Close";
         btnClose.UseVisualStyleBackColor = true;

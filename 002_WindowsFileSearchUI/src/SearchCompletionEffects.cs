@@ -1,10 +1,9 @@
-using System.Media;
 using Timer = System.Windows.Forms.Timer;
 
 namespace WindowsFileSearch.UI;
 
 /// <summary>
-/// Marks the end of a search with a system sound and a short tint of the status bar.
+/// Marks the end of a search with a short tint of the status bar.
 /// </summary>
 internal static class SearchCompletionEffects
 {
@@ -16,8 +15,6 @@ internal static class SearchCompletionEffects
         {
             return;
         }
-
-        (wasCancelled ? SystemSounds.Exclamation : SystemSounds.Asterisk).Play();
 
         var panelBack = statusPanel.BackColor;
         var labelBack = status.BackColor;
