@@ -488,6 +488,9 @@ public partial class MainForm : Form
             // Stored so `FormClosing` and `ClearResults` can tell a search is still running.
             _searchTask = _searchEngine.SearchAsync(options, progress, _searchCts.Token);
             var summary = await _searchTask.ConfigureAwait(true);
+            // A search that ended before the await leaves its progress reports queued on this
+            // thread; yielding once lets them add their rows before the final status is shown.
+            await Task.Yield();
             // After the await the form may be closing, so no control is touched in that case.
             if (!_isClosing && !IsDisposed)
             {
