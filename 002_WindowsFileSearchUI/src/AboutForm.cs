@@ -17,8 +17,8 @@ public class AboutForm : Form
             + "Email: developer@mail.example" + Environment.NewLine + Environment.NewLine
             + "Fast parallel search in text and code files on your PC." + Environment.NewLine + Environment.NewLine
             + "If this app helps you, consider buying me a coffee.";
-        // Must follow InitializeComponent, which creates pictureIcon.
-        LoadAboutIcon();
+        // Loaded on Load, once ShowDialog has set the owner whose icon is a fallback.
+        Load += (_, _) => LoadAboutIcon();
     }
 
     /// <summary>

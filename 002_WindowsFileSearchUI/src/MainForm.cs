@@ -296,14 +296,19 @@ public partial class MainForm : Form
         var bounds = WindowState == FormWindowState.Normal
             ? Bounds
             : RestoreBounds;
+        // RestoreBounds includes the frame, which is taken off to store the normal client size.
+        var clientSize = WindowState == FormWindowState.Normal
+            ? ClientSize
+            : bounds.Size - SizeFromClientSize(Size.Empty);
 
         return new UiSettings
         {
-            WindowWidth = ClientSize.Width,
-            WindowHeight = ClientSize.Height,
+            WindowWidth = clientSize.Width,
+            WindowHeight = clientSize.Height,
             WindowX = bounds.X,
             WindowY = bounds.Y,
-            WindowState = WindowState.ToString(),
+            // A minimised window is stored as normal, so the next start is not minimised.
+            WindowState = (WindowState == FormWindowState.Minimized ? FormWindowState.Normal : WindowState).ToString(),
             SplitterDistance = splitMain.SplitterDistance,
         };
     }

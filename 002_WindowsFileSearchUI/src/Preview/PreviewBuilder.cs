@@ -123,9 +123,9 @@ internal static class LinePreviewLoader
             }
         }
 
-        // The file may now have fewer lines than the target, so nothing was collected; fall back
-        // to the stored text.
-        if (lines.Count == 0)
+        // The file may now have fewer lines than the target, so the target was never read; fall
+        // back to the stored text.
+        if (lineNumber < result.LineNumber)
             return BuildFromStoredLine(result);
 
         var header = $"{result.DisplayPath}  (line {result.LineNumber}){Environment.NewLine}{Environment.NewLine}";
